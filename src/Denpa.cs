@@ -33,7 +33,7 @@ public class Denpa : MonoBehaviour {
                 Enemy.instance.isDamage = true;
                 GameMaster.instance.enemySafeTime = 0;
                 if (Enemy.instance.life <= 1) {
-                    StartCoroutine(explosion(collision));
+                    GameMaster.instance.StartCoroutine(explosion(collision));
                     GameMaster.instance.ShowResult();
                 }
                 // While a counter-attack runs the enemy takes no life loss, so extra hits only
@@ -45,7 +45,7 @@ public class Denpa : MonoBehaviour {
                     Enemy.instance.countorShotCount = GameMaster.instance.denpaList.Count;
                     if (Enemy.instance.life > 3) {
                         Enemy.instance.countorShotCount = 1;
-                    } else if (Enemy.instance.countorShotCount < 3) {
+                    } else if (Enemy.instance.countorShotCount < 4) {
                         Enemy.instance.countorShotCount = 4;
                     }
                     if (Enemy.instance.life <= 2 && Enemy.instance.countorShotCount < 5) {
@@ -76,9 +76,8 @@ public class Denpa : MonoBehaviour {
                 }
                 break;
             default:
-                // Anything unnamed here, such as a boundary, destroys the projectile that touched
-                // it, not this one.
-                GameMaster.instance.DestoryDenpa(collision.gameObject);
+                // Anything unnamed here, such as a boundary, removes this projectile.
+                GameMaster.instance.DestoryDenpa(this.gameObject);
                 break;
         }
     }

@@ -43,10 +43,11 @@ public class GameMaster : MonoBehaviour {
     // Use this for initialization
     void Start () {
         StartCoroutine(SaveLoad());
+        StartCoroutine(TimeCount());
 	}
 
     /// <summary>
-    /// Counts whole seconds; nothing in these files starts it.
+    /// Counts whole seconds.
     /// </summary>
     IEnumerator TimeCount() {
         while (true) {
