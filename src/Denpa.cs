@@ -64,7 +64,7 @@ public class Denpa : MonoBehaviour {
                         Enemy.instance.maxTime = Enemy.instance.maxTime * 0.8f;
                     }
                 }
-                GameMaster.instance.DestoryDenpa(this.gameObject);
+                GameMaster.instance.DestroyDenpa(this.gameObject);
                 break;
             case "denpa":
                 // Only opposite-side projectiles cancel each other; each one removes the other
@@ -72,12 +72,12 @@ public class Denpa : MonoBehaviour {
                 if (collision.gameObject.GetComponent<Denpa>().isPlayersDenpa != isPlayersDenpa) {
                     GameObject par = Instantiate(particle);
                     par.transform.position = Vector3.Lerp(collision.transform.position, transform.position, 0.5f);
-                    GameMaster.instance.DestoryDenpa(collision.gameObject);
+                    GameMaster.instance.DestroyDenpa(collision.gameObject);
                 }
                 break;
             default:
                 // Anything unnamed here, such as a boundary, removes this projectile.
-                GameMaster.instance.DestoryDenpa(this.gameObject);
+                GameMaster.instance.DestroyDenpa(this.gameObject);
                 break;
         }
     }

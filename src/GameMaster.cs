@@ -83,7 +83,7 @@ public class GameMaster : MonoBehaviour {
     }
 
     //弾幕削除
-    public void DestoryDenpa(GameObject denpa) {
+    public void DestroyDenpa(GameObject denpa) {
         denpaList.Remove(denpa);
         denpaTable.Remove(denpa);
         Destroy(denpa);
@@ -131,14 +131,14 @@ public class GameMaster : MonoBehaviour {
         if (recordScore.highScore < score) {
             HighScore.recordScore = score;
             recordScore.highScore = HighScore.recordScore;
-            StartCoroutine(HighScoreCorlor());
+            StartCoroutine(HighScoreColor());
             HighScoreLabel.enabled = true;
             return true;
         }
         return false;
     }
 
-    IEnumerator HighScoreCorlor() {
+    IEnumerator HighScoreColor() {
         while (true) {
             scoreResult.color = new Color(Random.Range(0.0f, 1.0f), Random.Range(0.0f, 1.0f), Random.Range(0.0f, 1.0f));
             yield return new WaitForSeconds(0.1f);
