@@ -31,7 +31,7 @@ public class Enemy : UnitManager
         fade = new Color(1.0f, 1.0f, 1.0f, 1.0f);
         mat.color = fade;
         // First shot is delayed by a random time between the two bounds.
-        shotTime = UnityEngine.Random.Range(minTime, maxTime);
+        shotTime = Random.Range(minTime, maxTime);
     }
 
     public void DamageEffect() {
@@ -47,7 +47,7 @@ public class Enemy : UnitManager
             if (shotTime > 0.0f) {
                 shotTime -= Time.deltaTime;
             } else {
-                shotTime = UnityEngine.Random.Range(minTime, maxTime);
+                shotTime = Random.Range(minTime, maxTime);
                 GameMaster.instance.DenpaGenerator(denpa, denpaGen.transform, target.transform, false);
                 shot.Play();
             }

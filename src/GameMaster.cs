@@ -63,7 +63,7 @@ public class GameMaster : MonoBehaviour {
             return;
         }
         GameObject instanceDenpa = Instantiate(denpa);
-        instanceDenpa.transform.SetParent(genTransform.transform, false);
+        instanceDenpa.transform.SetParent(genTransform, false);
         //生成地点とターゲットから発射ベクトルを計算
         Vector3 shotAngle =
             (target.position - instanceDenpa.transform.position).normalized;
@@ -177,8 +177,7 @@ public class GameMaster : MonoBehaviour {
             // Moves each projectile and grows it by 0.025 per step.
             foreach (GameObject denpa in denpaList) {
                 denpa.transform.position += denpaTable[denpa];
-                Vector3 localScale = denpa.transform.localScale + new Vector3(0.025f, 0.025f, 0);
-                denpa.transform.localScale = localScale;
+                denpa.transform.localScale += new Vector3(0.025f, 0.025f, 0);
             }
         }
         if (isDoneThisGame) {
