@@ -41,7 +41,7 @@ public class GameTests : IDisposable {
     }
 
     // Loads "main" and runs until the record is read; a quiet saucer fires only when hit.
-    static GameMaster Main(bool quiet = true) {
+    static GameMaster LoadMain(bool quiet = true) {
         Load("main");
         if (quiet) {
             Enemy.instance.minTime = 100;
@@ -81,7 +81,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void SpaceFiresTowardTheSaucerWithTheShotSoundButNotAfterTheEnd() {
-        GameMaster master = Main();
+        GameMaster master = LoadMain();
         player hero = player.instance;
         Press(KeyCode.Space);
         GameObject shot = Assert.Single(master.denpaList);
@@ -97,7 +97,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void SaucerFiresTowardThePlayerBetweenMinTimeAndMaxTime() {
-        GameMaster master = Main(quiet: false);
+        GameMaster master = LoadMain(quiet: false);
         Assert.False(Until(() => master.denpaList.Count > 0, 0.9f));
         Assert.True(Until(() => master.denpaList.Count > 0, 1.2f));
         GameObject shot = Assert.Single(master.denpaList);
@@ -108,7 +108,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void ProjectilesMoveAndGrowEachStepAndLeaveAtABoundary() {
-        GameMaster master = Main();
+        GameMaster master = LoadMain();
         player.instance.life = 100;
         Press(KeyCode.Space);
         Transform shot = master.denpaList[0].transform;
@@ -127,7 +127,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void APlayerHitCostsTheSaucerALifeAndStartsACounterBurst() {
-        GameMaster master = Main();
+        GameMaster master = LoadMain();
         Frames(1.5f);
         Assert.Equal(1, master.enemySafeTime);
         Assert.Equal(1, master.regulerTime);
@@ -152,7 +152,7 @@ public class GameTests : IDisposable {
     [InlineData(3, 4, 16, 0.8f)]
     [InlineData(2, 1, 20, 0.5f)]
     public void TheHitSizesTheBurstByLifeAndLiveProjectilesAndShrinksTheIntervals(int life, int live, int burst, float factor) {
-        Main();
+        LoadMain();
         Enemy.instance.life = life;
         for (int i = 0; i < live; i++) {
             Press(KeyCode.Space);
@@ -165,7 +165,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void NoLifeIsLostDuringACounterAttack() {
-        GameMaster master = Main();
+        GameMaster master = LoadMain();
         Enemy.instance.isCounter = true;
         Press(KeyCode.Space);
         Assert.True(Until(() => master.denpaList.Count == 0));
@@ -174,7 +174,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void AnEnemyHitCostsThePlayerALifeResetsTheComboAndShakesTheCamera() {
-        GameMaster master = Main(quiet: false);
+        GameMaster master = LoadMain(quiet: false);
         master.combo = 5;
         Vector3 camera = player.instance.mainCam.transform.position;
         Assert.True(Until(() => player.instance.life == 2));
@@ -187,7 +187,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void OppositeProjectilesCancelWithAParticleBetweenAndScoreTheCombo() {
-        GameMaster master = Main(quiet: false);
+        GameMaster master = LoadMain(quiet: false);
         Cancel(master);
         DestroySelf[] particles = UnityEngine.Object.FindObjectsOfType<DestroySelf>();
         Assert.Equal(2, particles.Length);
@@ -198,7 +198,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void EveryFiftiethComboMultipliesTheScoreByFifty() {
-        GameMaster master = Main(quiet: false);
+        GameMaster master = LoadMain(quiet: false);
         master.combo = 48;
         master.score = 10;
         Cancel(master);
@@ -210,7 +210,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void ParticlesLeaveWhenTheirAnimationCallsSelfDestroy() {
-        Cancel(Main(quiet: false));
+        Cancel(LoadMain(quiet: false));
         Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<DestroySelf>());
         Frames(0.4f);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<DestroySelf>());
@@ -218,7 +218,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void TheSaucersLastLifeGivesEightBurstsCongratulationsAndAFade() {
-        GameMaster master = Main();
+        GameMaster master = LoadMain();
         Enemy.instance.life = 1;
         master.score = 7;
         Press(KeyCode.Space);
@@ -232,7 +232,7 @@ public class GameTests : IDisposable {
 
     [Fact]
     public void ThePlayersLastLifeEndsTheGameAndARecordFlashesAndIsSaved() {
-        GameMaster master = Main(quiet: false);
+        GameMaster master = LoadMain(quiet: false);
         player.instance.life = 1;
         master.score = 5;
         Assert.True(Until(() => master.gameOver));
@@ -250,7 +250,7 @@ public class GameTests : IDisposable {
     [Fact]
     public void AScoreNotAboveTheRecordLeavesSaveJsonAlone() {
         File.WriteAllText(savePath, "{\"highScore\":1000}");
-        GameMaster master = Main();
+        GameMaster master = LoadMain();
         master.gameOver = true;
         master.score = 1000;
         master.ShowResult();
@@ -261,12 +261,12 @@ public class GameTests : IDisposable {
     [Fact]
     public void TheRecordIsReadFromSaveJsonWhenMainStarts() {
         File.WriteAllText(savePath, "{\"highScore\":42}");
-        Assert.Equal("HighScore : 42", Main().highScoreText.text);
+        Assert.Equal("HighScore : 42", LoadMain().highScoreText.text);
     }
 
     [Fact]
     public void AfterTheGameSpacePlaysMainAgainAndEscapeReturnsToTitle() {
-        GameMaster first = Main();
+        GameMaster first = LoadMain();
         first.ShowResult();
         Press(KeyCode.Space);
         Assert.Equal("main", SceneManager.GetActiveScene().name);
